@@ -1,0 +1,9 @@
+namespace Common.Data
+{
+    public class DataItemBase
+    {
+        public DataItemBase()
+        {
+        }
+    }
+}
