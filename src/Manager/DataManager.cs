@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using Common.Data;
 using Common.Dialog;
 using Common.Forms;
-using Common.Win32;
 
 namespace Common.Manager
 {

@@ -54,6 +54,7 @@ namespace Common.UserControls
 		public void Remove(ListPanelItem item)
 		{
 			m_item.Remove(item);
+			m_parent.Controls.Remove(item);
 		}
 		public void Remove(int index)
 		{

@@ -132,11 +132,17 @@ namespace Common.UserControls
 
         /// <summary>
         /// Called by an item after it has already toggled its own Selected state. The setter then
-        /// applies the select-type rules on top of that.
+        /// applies the select-type rules on top of that, except for a Multi-mode click that
+        /// deselected the item: it stays deselected and only the event is raised.
         /// </summary>
         public void OnItemClick(ListPanelItem sender)
         {
             int changeindex = m_items.IndexOf(sender);
+            if (m_item_select_type == ItemSelectType.Multi && !sender.Selected)
+            {
+                this.SelectedIndexChanged?.Invoke(this, changeindex);
+                return;
+            }
             this.SelectedIndex = changeindex;
         }
 
