@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Common.Data;
 using Common.Dialog;
 using Common.UserControls;
 using Xunit;
@@ -11,7 +10,11 @@ namespace Common.Tests
 {
     public class ControlTests
     {
-        static RangeDateTime PickRange(DateTime target, string choice)
+        /// <summary>
+        /// Picks a range around the target with the given button, clicks OK and checks the range
+        /// from the start day to the end of the day before dayAfterEnd.
+        /// </summary>
+        static void AssertPicked(DateTime target, string choice, DateTime start, DateTime dayAfterEnd)
         {
             using (SelectRangeDateDialog dialog = new SelectRangeDateDialog())
             {
@@ -28,28 +31,20 @@ namespace Common.Tests
                     () => Ui.Click(dialog, "OKBtn"));
                 Assert.Equal(DialogResult.OK, result);
                 Assert.True(buttonsBelow);
-                Assert.Same(dialog.TargetRange, dialog.TargetRange);
+                Assert.Equal(start, dialog.StartDate);
+                Assert.Equal(dayAfterEnd.AddMilliseconds(-1), dialog.EndDate);
                 Assert.Equal(dialog.StartDate, dialog.TargetRange.StartDate);
                 Assert.Equal(dialog.EndDate, dialog.TargetRange.EndDate);
-                return dialog.TargetRange;
             }
         }
 
         [Fact]
         public void TheRangeDialogGivesTheDayTheMonthOrTheFiscalYear() => Ui.Run(() =>
         {
-            RangeDateTime day = PickRange(new DateTime(2026, 2, 14), "DayRBtn");
-            Assert.Equal(new DateTime(2026, 2, 14), day.StartDate);
-            Assert.Equal(new DateTime(2026, 2, 15).AddMilliseconds(-1), day.EndDate);
-            RangeDateTime month = PickRange(new DateTime(2026, 2, 14), "MonthRBtn");
-            Assert.Equal(new DateTime(2026, 2, 1), month.StartDate);
-            Assert.Equal(new DateTime(2026, 3, 1).AddMilliseconds(-1), month.EndDate);
-            RangeDateTime year = PickRange(new DateTime(2026, 2, 14), "YearRBtn");
-            Assert.Equal(new DateTime(2025, 4, 1), year.StartDate);
-            Assert.Equal(new DateTime(2026, 4, 1).AddMilliseconds(-1), year.EndDate);
-            RangeDateTime april = PickRange(new DateTime(2026, 4, 1), "YearRBtn");
-            Assert.Equal(new DateTime(2026, 4, 1), april.StartDate);
-            Assert.Equal(new DateTime(2027, 4, 1).AddMilliseconds(-1), april.EndDate);
+            AssertPicked(new DateTime(2026, 2, 14), "DayRBtn", new DateTime(2026, 2, 14), new DateTime(2026, 2, 15));
+            AssertPicked(new DateTime(2026, 2, 14), "MonthRBtn", new DateTime(2026, 2, 1), new DateTime(2026, 3, 1));
+            AssertPicked(new DateTime(2026, 2, 14), "YearRBtn", new DateTime(2025, 4, 1), new DateTime(2026, 4, 1));
+            AssertPicked(new DateTime(2026, 4, 1), "YearRBtn", new DateTime(2026, 4, 1), new DateTime(2027, 4, 1));
         });
 
         /// <summary>
