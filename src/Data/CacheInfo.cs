@@ -167,23 +167,29 @@ namespace Common.Data
         }
         public bool Contains(string key)
         {
-            return m_info.ContainsKey(key);
+            lock (this)
+            {
+                return m_info.ContainsKey(key);
+            }
         }
         public T Add(string key, T data)
         {
-            if (m_info.ContainsKey(key))
+            lock (this)
             {
-                m_info[key].Data = data;
+                if (m_info.ContainsKey(key))
+                {
+                    m_info[key].Data = data;
+                }
+                else
+                {
+                    m_info.Add(key, new CacheInfo<T>.CacheInfoData(data));
+                }
+                if (CacheUpdated != null)
+                {
+                    CacheUpdated(key, m_info[key].Data);
+                }
+                return m_info[key].Data;
             }
-            else
-            {
-                m_info.Add(key, new CacheInfo<T>.CacheInfoData(data));
-            }
-            if (CacheUpdated != null)
-            {
-                CacheUpdated(key, m_info[key].Data);
-            }
-            return m_info[key].Data;
         }
         public T AddOrGet(string key, CacheInfo<T>.CachedDelegate callback, params object[] args)
         {
@@ -254,7 +260,7 @@ namespace Common.Data
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
                     new BinaryFormatter().Serialize(memoryStream, m_info);
-                    capacity = memoryStream.Capacity;
+                    capacity = (int)memoryStream.Length;
                 }
                 if (capacity > m_limitSize)
                 {

@@ -102,9 +102,9 @@ namespace Common.UserControls
             {
                 // Cancel leaves the value unchanged, and the dialog is disposed either way.
                 if (dlg.ShowDialog(this) != DialogResult.OK) return;
-                // NumericUpDown.Value throws ArgumentOutOfRangeException if the dialog result lies
-                // outside Minimum..Maximum. A successful set raises ValueChanged.
-                this.Value = dlg.Value;
+                // A result outside Minimum..Maximum is clamped into range, as NumericUpDown does with
+                // typed input. A set that changes the value raises ValueChanged.
+                this.Value = Math.Min(Math.Max(dlg.Value, this.Minimum), this.Maximum);
             }
         }
     }

@@ -103,6 +103,9 @@ namespace Common.Tests
             Calculate(number, "5", "CancelBtn");
             Assert.Equal(12, number.Value);
             Assert.Equal(1, changed);
+            // A result above Maximum (100) is clamped to it.
+            Calculate(number, "50*4", "OKBtn");
+            Assert.Equal(100, number.Value);
         });
 
         [Fact]
