@@ -59,14 +59,14 @@ namespace Common.Data
         public delegate bool CacheUpdateDelegate(object[] args);
         public delegate T CachedDelegate(params object[] args);
         public delegate void CacheUpdatedHandler(string key, T data);
-        protected Dictionary<string, CacheInfo<T>.CacheInfoData> m_info = new Dictionary<string, CacheInfo<T>.CacheInfoData>();
+        protected Dictionary<string, CacheInfoData> m_info = new Dictionary<string, CacheInfoData>();
         protected string m_fileName = string.Empty;
         protected string m_baseDirectoryName = Path.Combine(DataManager.GetInstance().MyDocumentDirectory, "data");
         protected double m_limitSize = double.PositiveInfinity;
         protected TimeSpan m_limitTime = TimeSpan.MaxValue;
         protected double m_interval = 10000.0;
         protected System.Timers.Timer m_timer;
-        public event CacheInfo<T>.CacheUpdatedHandler CacheUpdated;
+        public event CacheUpdatedHandler CacheUpdated;
         public T this[string key]
         {
             get
@@ -182,7 +182,7 @@ namespace Common.Data
                 }
                 else
                 {
-                    m_info.Add(key, new CacheInfo<T>.CacheInfoData(data));
+                    m_info.Add(key, new CacheInfoData(data));
                 }
                 if (CacheUpdated != null)
                 {
@@ -191,7 +191,7 @@ namespace Common.Data
                 return m_info[key].Data;
             }
         }
-        public T AddOrGet(string key, CacheInfo<T>.CachedDelegate callback, params object[] args)
+        public T AddOrGet(string key, CachedDelegate callback, params object[] args)
         {
             lock (this)
             {
@@ -202,7 +202,7 @@ namespace Common.Data
                 return Add(key, callback(args));
             }
         }
-        public T AddOrGet(string key, bool forceupdate, CacheInfo<T>.CachedDelegate callback, params object[] args)
+        public T AddOrGet(string key, bool forceupdate, CachedDelegate callback, params object[] args)
         {
             lock (this)
             {
@@ -213,7 +213,7 @@ namespace Common.Data
                 return AddOrGet(key, callback, args);
             }
         }
-        public T AddOrGet(string key, CacheInfo<T>.CacheUpdateDelegate updatecallback, object[] uargs, CacheInfo<T>.CachedDelegate callback, params object[] args)
+        public T AddOrGet(string key, CacheUpdateDelegate updatecallback, object[] uargs, CachedDelegate callback, params object[] args)
         {
             lock (this)
             {
@@ -256,15 +256,15 @@ namespace Common.Data
         {
             lock (this)
             {
-                int capacity = 0;
+                long size = 0;
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
                     new BinaryFormatter().Serialize(memoryStream, m_info);
-                    capacity = (int)memoryStream.Length;
+                    size = memoryStream.Length;
                 }
-                if (capacity > m_limitSize)
+                if (size > m_limitSize)
                 {
-                    m_info.Remove(m_info.Aggregate(delegate(KeyValuePair<string, CacheInfo<T>.CacheInfoData> a, KeyValuePair<string, CacheInfo<T>.CacheInfoData> b)
+                    m_info.Remove(m_info.Aggregate(delegate(KeyValuePair<string, CacheInfoData> a, KeyValuePair<string, CacheInfoData> b)
                     {
                         if (a.Value.LastTime >= b.Value.LastTime)
                         {
@@ -280,15 +280,15 @@ namespace Common.Data
             DateTime now = DateTime.Now;
             lock (this)
             {
-                List<string> list = new List<string>();
-                foreach (string current in m_info.Keys)
+                List<string> expired = new List<string>();
+                foreach (string key in m_info.Keys)
                 {
-                    if (m_info[current].LastTime + m_limitTime < now)
+                    if (m_info[key].LastTime + m_limitTime < now)
                     {
-                        list.Add(current);
+                        expired.Add(key);
                     }
                 }
-                list.ForEach(delegate(string key)
+                expired.ForEach(delegate(string key)
                 {
                     m_info.Remove(key);
                 });
@@ -306,9 +306,9 @@ namespace Common.Data
             DateTime now = DateTime.Now;
             lock (this)
             {
-                foreach (string current in m_info.Keys)
+                foreach (string key in m_info.Keys)
                 {
-                    m_info[current].UpdateTime(now);
+                    m_info[key].UpdateTime(now);
                 }
             }
         }
@@ -354,7 +354,7 @@ namespace Common.Data
                 {
                     Logger.Log(e);
                 }
-                Dictionary<string, CacheInfo<T>.CacheInfoData> dictionary = obj as Dictionary<string, CacheInfo<T>.CacheInfoData>;
+                Dictionary<string, CacheInfoData> dictionary = obj as Dictionary<string, CacheInfoData>;
                 if (dictionary != null)
                 {
                     m_info = dictionary;
