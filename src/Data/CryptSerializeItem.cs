@@ -36,8 +36,7 @@ namespace Common.Data
                                 new BinaryFormatter().Serialize(serializationStream, data);
                             }
                         }
-                        result = memoryStream.ToArray();
-                        return result;
+                        return memoryStream.ToArray();
                     }
                 }
                 catch (Exception e)

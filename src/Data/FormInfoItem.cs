@@ -123,7 +123,7 @@ namespace Common.Data
         }
         public override bool Recycle()
         {
-            m_data = (Load() as FormInfoData);
+            m_data = Load() as FormInfoData;
             return m_data != null;
         }
     }

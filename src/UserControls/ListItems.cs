@@ -45,7 +45,7 @@ namespace Common.UserControls
 		public void Add(ListPanelItem item)
 		{
 			m_item.Add(item);
-			m_parent.Controls.Add((Control)item);
+			m_parent.Controls.Add(item);
 			// A top-docked control brought to the front docks after the others, so each new row
 			// lands below the existing ones.
 			item.Dock = DockStyle.Top;
